@@ -105,7 +105,7 @@ public class CanvasManager : MonoBehaviour
     void Start()
     {
         // Activate the Ads Banner
-        if (SecurePlayerPrefs.GetString("NoAds", "No", "SECURE_PREFS_KEY") != "Yes")
+        if (SecurePlayerPrefs.GetString("NoAds", "No", "YOUR_PREFS_PASSWORD") != "Yes")
         {
             InitializeActions();
             UM_AdManager.Init();
@@ -234,7 +234,7 @@ public class CanvasManager : MonoBehaviour
             if (result.product.id == PRODUCT_level_3_coins)
             {
                 TotalCoins.staticInstance.AddCoins(200000);
-                SecurePlayerPrefs.SetString("NoAds", "Yes", "SECURE_PREFS_KEY");
+                SecurePlayerPrefs.SetString("NoAds", "Yes", "YOUR_PREFS_PASSWORD");
                 HideTheBanner();
                 txtMessage.text = "200,000 Coins Added";
                 MessageMenu.SetActive(true);
@@ -243,7 +243,7 @@ public class CanvasManager : MonoBehaviour
             if (result.product.id == PRODUCT_level_4_coins)
             {
                 TotalCoins.staticInstance.AddCoins(300000);
-                SecurePlayerPrefs.SetString("NoAds", "Yes", "SECURE_PREFS_KEY");
+                SecurePlayerPrefs.SetString("NoAds", "Yes", "YOUR_PREFS_PASSWORD");
                 HideTheBanner();
                 txtMessage.text = "300,000 Coins Added";
                 MessageMenu.SetActive(true);
@@ -251,7 +251,7 @@ public class CanvasManager : MonoBehaviour
 
             if(result.product.id == PRODUCT_lambo_unlock)
             {
-                SecurePlayerPrefs.SetString("isCar" + CarNames[CarIndex] + "Purchased", "1", "SECURE_PREFS_KEY");
+                SecurePlayerPrefs.SetString("isCar" + CarNames[CarIndex] + "Purchased", "1", "YOUR_PREFS_PASSWORD");
                 CheckIsPurchased();
                 CheckAchievements();
                 txtMessage.text = "Sport Car Unlocked";
@@ -555,7 +555,7 @@ public class CanvasManager : MonoBehaviour
 
     public void CheckIsAllAdsShown()
     {
-        if (int.Parse(SecurePlayerPrefs.GetString("TotalCarAds", CarAdsPrices[CarIndex].ToString(), "SECURE_PREFS_KEY")) == 0)
+        if (int.Parse(SecurePlayerPrefs.GetString("TotalCarAds", CarAdsPrices[CarIndex].ToString(), "YOUR_PREFS_PASSWORD")) == 0)
         {
             btnNext.SetActive(true);
             btnBuyCar.SetActive(false);
@@ -576,14 +576,14 @@ public class CanvasManager : MonoBehaviour
             CarSelectionPrices.SetActive(true);
             CarSelectionPaint.SetActive(false);
 
-            btnTxtAdsCost.GetComponent<Text>().text = SecurePlayerPrefs.GetString("TotalCarAds", CarAdsPrices[CarIndex].ToString(), "SECURE_PREFS_KEY");
+            btnTxtAdsCost.GetComponent<Text>().text = SecurePlayerPrefs.GetString("TotalCarAds", CarAdsPrices[CarIndex].ToString(), "YOUR_PREFS_PASSWORD");
 
         }
     }
 
     public void CheckIsPurchased()
     {
-        if (int.Parse(SecurePlayerPrefs.GetString("isCar" + CarNames[CarIndex] + "Purchased", "0", "SECURE_PREFS_KEY")) == 1)
+        if (int.Parse(SecurePlayerPrefs.GetString("isCar" + CarNames[CarIndex] + "Purchased", "0", "YOUR_PREFS_PASSWORD")) == 1)
         {
             btnNext.SetActive(true);
             btnBuyCar.SetActive(false);
@@ -612,9 +612,9 @@ public class CanvasManager : MonoBehaviour
 
     void CheckAchievements()
     {
-        int noOfOwnedCars = int.Parse(SecurePlayerPrefs.GetString("NoOfOwnedCars", "3", "SECURE_PREFS_KEY"));
+        int noOfOwnedCars = int.Parse(SecurePlayerPrefs.GetString("NoOfOwnedCars", "3", "YOUR_PREFS_PASSWORD"));
         noOfOwnedCars++;
-        SecurePlayerPrefs.SetString("NoOfOwnedCars", noOfOwnedCars.ToString(), "SECURE_PREFS_KEY");
+        SecurePlayerPrefs.SetString("NoOfOwnedCars", noOfOwnedCars.ToString(), "YOUR_PREFS_PASSWORD");
 
         if(noOfOwnedCars== 4)
         {
@@ -666,6 +666,8 @@ public class CanvasManager : MonoBehaviour
 
     public void ChangeCarShininess()
     {
+        Color btnColor = EventSystem.current.currentSelectedGameObject.GetComponent<Image>().color;
+        CarMeshObjs[CarIndex].transform.GetChild(0).GetChild(0).GetComponent<MeshRenderer>().material.SetFloat("_Shininess", btnColor.grayscale);
     }
 
     public void ChangeCarGlassColor()
@@ -834,7 +836,7 @@ public class CanvasManager : MonoBehaviour
     public void MessageBuyConfirmYesClicked()
     {
         TotalCoins.staticInstance.deductCoins(CarPrices[CarIndex]);
-        SecurePlayerPrefs.SetString("isCar" + CarNames[CarIndex] + "Purchased", "1", "SECURE_PREFS_KEY");
+        SecurePlayerPrefs.SetString("isCar" + CarNames[CarIndex] + "Purchased", "1", "YOUR_PREFS_PASSWORD");
         CheckIsPurchased();
         CheckAchievements();
         MessageBuyConfirm.SetActive(false);
@@ -943,7 +945,7 @@ public class CanvasManager : MonoBehaviour
     {
         if (CheckInternetConnectivity.CheckForInternetConnection())
         {
-            if (SecurePlayerPrefs.GetString("NoAds", "No", "SECURE_PREFS_KEY") != "Yes")
+            if (SecurePlayerPrefs.GetString("NoAds", "No", "YOUR_PREFS_PASSWORD") != "Yes")
             {
                 HideTheBanner();
             }
@@ -969,7 +971,7 @@ public class CanvasManager : MonoBehaviour
 
     public void BackCarControlClicked()
     {
-        if (SecurePlayerPrefs.GetString("NoAds", "No", "SECURE_PREFS_KEY") != "Yes")
+        if (SecurePlayerPrefs.GetString("NoAds", "No", "YOUR_PREFS_PASSWORD") != "Yes")
         {
             ShowTheBanner();
         }
@@ -988,7 +990,7 @@ public class CanvasManager : MonoBehaviour
 
     public void BackTerrainSelectionClicked()
     {
-        if (SecurePlayerPrefs.GetString("NoAds", "No", "SECURE_PREFS_KEY") != "Yes")
+        if (SecurePlayerPrefs.GetString("NoAds", "No", "YOUR_PREFS_PASSWORD") != "Yes")
         {
             ShowTheBanner();
         }
@@ -1071,7 +1073,7 @@ public class CanvasManager : MonoBehaviour
         TerrainSelectionBottom.SetActive(false);
 
         TerrainSelectionLoading.SetActive(true);
-        if (SecurePlayerPrefs.GetString("NoAds", "No", "SECURE_PREFS_KEY") != "Yes")
+        if (SecurePlayerPrefs.GetString("NoAds", "No", "YOUR_PREFS_PASSWORD") != "Yes")
         {
             HideTheBanner();
         }

@@ -47,5 +47,6 @@ class QualityManager : MonoBehaviour
 
     public void ToggleSkybox()
     {
+        Camera.main.clearFlags = (Camera.main.clearFlags == CameraClearFlags.Skybox ? CameraClearFlags.SolidColor : CameraClearFlags.Skybox);
     }
 }

@@ -105,7 +105,8 @@ public class ResultCanvasManager : MonoBehaviour
     //Main Scene custom handlers
     public void StartTheInterstitialAd()
     {
-
+        ShowTheInterstitialAd();
+        LoadTheInterstitialAd();
     }
     #endregion
 
@@ -213,7 +214,7 @@ public class ResultCanvasManager : MonoBehaviour
     void Start()
     {
         //only load the ads if the user has not bought the NoAds option
-        if (SecurePlayerPrefs.GetString("NoAds", "No", "SECURE_PREFS_KEY_PLACEHOLDER") != "Yes")
+        if (SecurePlayerPrefs.GetString("NoAds", "No", "YOUR_PREFS_PASSWORD") != "Yes")
         {
             //Initializing the actions
             InitializeActions();
@@ -324,7 +325,7 @@ public class ResultCanvasManager : MonoBehaviour
     {
         // The banner is visible only while the pause menu is up; resume, home and replay hide it
         // again.
-        if (SecurePlayerPrefs.GetString("NoAds", "No", "SECURE_PREFS_KEY_PLACEHOLDER") != "Yes")
+        if (SecurePlayerPrefs.GetString("NoAds", "No", "YOUR_PREFS_PASSWORD") != "Yes")
         {
             //show the banner
             ShowTheBanner();
@@ -341,7 +342,7 @@ public class ResultCanvasManager : MonoBehaviour
     /// </summary>
     public void ResumeGameClicked()
     {
-        if (SecurePlayerPrefs.GetString("NoAds", "No", "SECURE_PREFS_KEY_PLACEHOLDER") != "Yes")
+        if (SecurePlayerPrefs.GetString("NoAds", "No", "YOUR_PREFS_PASSWORD") != "Yes")
         {
             HideTheBanner();
         }
@@ -357,7 +358,7 @@ public class ResultCanvasManager : MonoBehaviour
     /// </summary>
     public void GoHomeClicked()
     {
-        if (SecurePlayerPrefs.GetString("NoAds", "No", "SECURE_PREFS_KEY_PLACEHOLDER") != "Yes")
+        if (SecurePlayerPrefs.GetString("NoAds", "No", "YOUR_PREFS_PASSWORD") != "Yes")
         {
             HideTheBanner();
         }
@@ -373,7 +374,7 @@ public class ResultCanvasManager : MonoBehaviour
     /// </summary>
     public void GoHomeUnPauseClicked()
     {
-        if (SecurePlayerPrefs.GetString("NoAds", "No", "SECURE_PREFS_KEY_PLACEHOLDER") != "Yes")
+        if (SecurePlayerPrefs.GetString("NoAds", "No", "YOUR_PREFS_PASSWORD") != "Yes")
         {
             HideTheBanner();
         }
@@ -394,7 +395,7 @@ public class ResultCanvasManager : MonoBehaviour
         //Check the internet Connectivity
         if (CheckInternetConnectivity.CheckForInternetConnection())
         {
-            if (SecurePlayerPrefs.GetString("NoAds", "No", "SECURE_PREFS_KEY_PLACEHOLDER") != "Yes")
+            if (SecurePlayerPrefs.GetString("NoAds", "No", "YOUR_PREFS_PASSWORD") != "Yes")
             {
                 HideTheBanner();
             }
@@ -420,7 +421,7 @@ public class ResultCanvasManager : MonoBehaviour
         {
             // The pause left timeScale at 0, so it is restored before loading.
             Time.timeScale = 1;
-            if (SecurePlayerPrefs.GetString("NoAds", "No", "SECURE_PREFS_KEY_PLACEHOLDER") != "Yes")
+            if (SecurePlayerPrefs.GetString("NoAds", "No", "YOUR_PREFS_PASSWORD") != "Yes")
             {
                 HideTheBanner();
                 // Shows the current ad, then reattaches the handlers and loads the next one.

@@ -214,6 +214,8 @@ public class TimeCounter : MonoBehaviour {
 
     public void StartTheInterstitialAd()
     {
+    	ShowTheInterstitialAd();
+    	LoadTheInterstitialAd();
     }	
 
 	void LoadTheInterstitialAd() {

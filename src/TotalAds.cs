@@ -25,15 +25,15 @@ public class TotalAds : MonoBehaviour {
     public void DecreaseOneAd()
     {
         // A missing entry counts as five. int.Parse throws if the stored text is not a number.
-        int ads = int.Parse( SecurePlayerPrefs.GetString("TotalCarAds", "5", "YOUR_PREFS_KEY"));
+        int ads = int.Parse( SecurePlayerPrefs.GetString("TotalCarAds", "5", "YOUR_PREFS_PASSWORD"));
         ads--;
-        SecurePlayerPrefs.SetString("TotalCarAds", ""+ads, "YOUR_PREFS_KEY");
+        SecurePlayerPrefs.SetString("TotalCarAds", ""+ads, "YOUR_PREFS_PASSWORD");
         UpdateAds();
     }
 
     public int getAdsCount()
     {
-        return int.Parse(SecurePlayerPrefs.GetString("TotalCarAds", "5", "YOUR_PREFS_KEY"));
+        return int.Parse(SecurePlayerPrefs.GetString("TotalCarAds", "5", "YOUR_PREFS_PASSWORD"));
     }
 
 }
