@@ -118,6 +118,19 @@ public class MapTests : GameTest
     }
 
     [Fact]
+    public void MapsApplyTheQualityChosenInTheMenu()
+    {
+        PlayMap("SceneFreeDrive");
+        foreach ((int choice, float shadowDistance) in new[] { (0, 20f), (1, 40f), (2, 150f), (3, 15f) })
+        {
+            PlayerPrefs.SetInt("QualityLevel", choice);
+            Run("click ReplayClicked");
+            RunWhileIn("Load_GC");
+            Assert.Equal(shadowDistance, QualitySettings.shadowDistance);
+        }
+    }
+
+    [Fact]
     public void PauseResumeQuitReplayAndHome()
     {
         PlayMap("SceneFreeDrive");
@@ -131,6 +144,8 @@ public class MapTests : GameTest
         Assert.Equal(0, Time.timeScale);
         Run("click MessageQuitConfirmCloseClicked");
         Assert.Equal(1, Time.timeScale);
+        Assert.Contains("Interstitial ad played", Run("click TimeCounter.StartTheInterstitialAd"));
+        Assert.Contains("Interstitial ad played", Run("click ResultCanvasManager.StartTheInterstitialAd"));
         Application.internetReachability = NetworkReachability.NotReachable;
         Run("click ReplayClicked");
         Assert.True(Shown("MessageNoConnection"));
