@@ -216,22 +216,21 @@ public static class Game
     {
         string[] names = path.Split('.');
         object target = Components(names[0]).First();
-        foreach (string name in names.Skip(1))
+        for (int i = 1; i < names.Length; i++)
         {
-            FieldInfo field = target.GetType().GetField(name);
-            PropertyInfo property = target.GetType().GetProperty(name);
-            Type type = field?.FieldType ?? property.PropertyType;
-            if (name != names.Last())
+            FieldInfo field = target.GetType().GetField(names[i]);
+            PropertyInfo property = target.GetType().GetProperty(names[i]);
+            if (i < names.Length - 1)
             {
                 target = field != null ? field.GetValue(target) : property.GetValue(target);
             }
             else if (field != null)
             {
-                field.SetValue(target, Convert.ChangeType(value, type, CultureInfo.InvariantCulture));
+                field.SetValue(target, Convert.ChangeType(value, field.FieldType, CultureInfo.InvariantCulture));
             }
             else
             {
-                property.SetValue(target, Convert.ChangeType(value, type, CultureInfo.InvariantCulture));
+                property.SetValue(target, Convert.ChangeType(value, property.PropertyType, CultureInfo.InvariantCulture));
             }
         }
     }
