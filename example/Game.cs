@@ -82,7 +82,8 @@ public static class Game
                 Input.PressKey(Enum.Parse<KeyCode>(words[1]));
                 break;
             case "wait":
-                for (int frame = 1; frame < Math.Round(float.Parse(words[1], CultureInfo.InvariantCulture) / FrameSeconds); frame++)
+                double frames = Math.Round(float.Parse(words[1], CultureInfo.InvariantCulture) / FrameSeconds);
+                for (int frame = 1; frame < frames; frame++)
                 {
                     PlayerLoop.Run(FrameSeconds);
                 }
