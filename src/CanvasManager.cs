@@ -59,7 +59,7 @@ public class CanvasManager : MonoBehaviour
     string achievement_world_explorer = "ACHIEVEMENT_ID_WORLD_EXPLORER";
     int coinsToBeAdded = 750;
 
-    public static int CarIndex = 0;
+    public static int CarIndex = -1;
     public static int SceneIndex = 0;
     public static int bannerId= 0;
     public static string[] SceneNames ={"TestDrive", "FreeDrive", "Desert", "Village", "MainMenu"};
@@ -473,7 +473,7 @@ public class CanvasManager : MonoBehaviour
             CarMeshObjs[i].SetActive(false);
         }
 
-        if (CarIndex == 0)
+        if (CarIndex == -1)
         {
             CarIndex = 2;
         }
@@ -723,7 +723,7 @@ public class CanvasManager : MonoBehaviour
     {
         // RGBA (1.0, 1.0, 0.0, 0.0) and this would give you "1.0, 1.0, 0.0, 0.0"
         int inParenthesis = colorString.IndexOf("(");
-        int removeLengthNow = colorString.IndexOf(")") - inParenthesis - 2;
+        int removeLengthNow = colorString.IndexOf(")") - inParenthesis - 1;
         string testStr = colorString.Substring(inParenthesis + 1, removeLengthNow);
 
         // Get your numbers into an array of strings

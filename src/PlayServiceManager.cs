@@ -9,11 +9,13 @@ public class PlayServiceManager : MonoBehaviour {
 	public int HiScore = 100;
 
 	private Texture defaultTexture;
+	private Sprite defaultSprite;
 
 
 	void Awake() {
-		// Kept so that a disconnect can put the original texture back on the image.
+		// Kept so that a disconnect can put the original texture and sprite back on the image.
 		defaultTexture = PlayerImage.GetComponent<Image> ().material.mainTexture;
+		defaultSprite = PlayerImage.GetComponent<Image> ().sprite;
 
 		UM_GameServiceManager.OnPlayerConnected += OnPlayerConnected;
 
@@ -58,6 +60,14 @@ public class PlayServiceManager : MonoBehaviour {
 	void OnPlayerDisconnected () {
 		playerLabel.text = " Sign In";
 		PlayerImage.GetComponent<Image>().material.mainTexture =  defaultTexture;
+		PlayerImage.GetComponent<Image>().sprite = defaultSprite;
+	}
+
+	// The events are static and outlive the scene, so its handlers leave with it.
+	void OnDestroy() {
+		UM_GameServiceManager.OnPlayerConnected -= OnPlayerConnected;
+		UM_GameServiceManager.OnPlayerDisconnected -= OnPlayerDisconnected;
+		UM_GameServiceManager.ActionScoreSubmitted -= HandleActionScoreSubmitted;
 	}
 
 	//--------------------------------------
@@ -72,7 +82,9 @@ public class PlayServiceManager : MonoBehaviour {
 		// Disconnecting first makes every press start a fresh sign-in.
 		DisconncetButtonPress ();
 		SA_Singleton<UM_GameServiceManager>.Instance.Connect();
+		UM_GameServiceManager.OnPlayerConnected -= OnPlayerConnected;
 		UM_GameServiceManager.OnPlayerConnected += OnPlayerConnected;
+		UM_GameServiceManager.OnPlayerDisconnected -= OnPlayerDisconnected;
 		UM_GameServiceManager.OnPlayerDisconnected += OnPlayerDisconnected;
 
 		// This only applies if Connect finished at once; otherwise the event handler updates the
@@ -93,6 +105,7 @@ public class PlayServiceManager : MonoBehaviour {
 		if(SA_Singleton<UM_GameServiceManager>.Instance.ConnectionSate == UM_ConnectionState.DISCONNECTED) {
 			
 			SA_Singleton<UM_GameServiceManager>.Instance.Connect();
+			UM_GameServiceManager.OnPlayerConnected -= OnPlayerConnected;
 			UM_GameServiceManager.OnPlayerConnected += OnPlayerConnected;
 			
 			// The board opens here only if Connect completed at once; otherwise this press shows
@@ -111,6 +124,7 @@ public class PlayServiceManager : MonoBehaviour {
 	// LEADER BOARD
 	//--------------------------------------
 	public void SubmitLeaderBoardFreeDriveScore() {
+		UM_GameServiceManager.ActionScoreSubmitted -= HandleActionScoreSubmitted;
 		UM_GameServiceManager.ActionScoreSubmitted += HandleActionScoreSubmitted;
 		SA_Singleton<UM_GameServiceManager>.Instance.SubmitScore("YOUR_LEADERBOARD_ID", 101);
 	}
@@ -129,6 +143,7 @@ public class PlayServiceManager : MonoBehaviour {
 		if(SA_Singleton<UM_GameServiceManager>.Instance.ConnectionSate == UM_ConnectionState.DISCONNECTED) {
 			
 			SA_Singleton<UM_GameServiceManager>.Instance.Connect();
+			UM_GameServiceManager.OnPlayerConnected -= OnPlayerConnected;
 			UM_GameServiceManager.OnPlayerConnected += OnPlayerConnected;
 			
 			if(SA_Singleton<UM_GameServiceManager>.Instance.ConnectionSate == UM_ConnectionState.CONNECTED) {

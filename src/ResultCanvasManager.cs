@@ -202,7 +202,7 @@ public class ResultCanvasManager : MonoBehaviour
         if (Input.GetKeyDown(KeyCode.Escape))
         {
             // Freezes time-driven gameplay while the quit dialog is open;
-            // MessageQuitConfirmCloseClicked sets it back to 1.
+            // MessageQuitConfirmCloseClicked sets it back to 1 unless the pause menu is up.
             Time.timeScale = 0;
             MessageQuitConfirm.SetActive(true);
         }
@@ -453,7 +453,7 @@ public class ResultCanvasManager : MonoBehaviour
     public void MessageQuitConfirmCloseClicked()
     {
         MessageQuitConfirm.SetActive(false);
-        Time.timeScale = 1;
+        Time.timeScale = GamePause.activeSelf ? 0 : 1;
     }
 
     /// <summary>

@@ -326,8 +326,8 @@ public class TimeCounter : MonoBehaviour {
 			int RateUsPlayingTimes = PlayerPrefs.GetInt("RateUsPlayingTimes", 0);
 			RateUsPlayingTimes += 1;
 			PlayerPrefs.SetInt("RateUsPlayingTimes", RateUsPlayingTimes);
-			// PlayingTimes counts only connected rounds. Each tier gets 0.1 per round until its
-			// limit of 10, 100 or 1000 plays.
+			// PlayingTimes counts only connected rounds. Each tier gets its share of 100 percent per
+			// round, so it completes at its limit of 10, 100 or 1000 plays.
 			if (SA.Common.Pattern.SA_Singleton<UM_GameServiceManager>.Instance.ConnectionSate == UM_ConnectionState.CONNECTED) {
 				int PlayingTimes = int.Parse(SecurePlayerPrefs.GetString("PlayingTimes", "0", "YOUR_PREFS_PASSWORD"));
 				PlayingTimes += 1;
@@ -335,9 +335,9 @@ public class TimeCounter : MonoBehaviour {
 				if (PlayingTimes <= 1000) {
 					IncrementAchievement(achievement_addict, 0.1f);
 					if (PlayingTimes <= 100) {
-						IncrementAchievement(achievement_100_and_counting, 0.1f);
+						IncrementAchievement(achievement_100_and_counting, 1f);
 						if (PlayingTimes <= 10) {
-							IncrementAchievement(achievement_start_your_engine, 0.1f);
+							IncrementAchievement(achievement_start_your_engine, 10f);
 						}
 					}
 				}
@@ -369,12 +369,14 @@ public class TimeCounter : MonoBehaviour {
 			int NoDamageScore = 500;
 			if (RCCCarControl.sleep) {
 				NoDamage.text = "+ " + NoDamageScore.ToString();
-				// The stored flag keeps the unlock call to the first qualifying round. Unlike the
-				// score achievements, it is not gated on a service connection.
+				// The stored flag keeps the unlock call to the first qualifying round. It is stored
+				// only while connected, so an offline round leaves the unlock to a later one.
 				if (SecurePlayerPrefs.GetString("safeDrifter", "0", "YOUR_PREFS_PASSWORD") == "0") {
 					UnlockAchievement(achievement_safe_drifter);
 				}
-				SecurePlayerPrefs.SetString("safeDrifter", "1", "YOUR_PREFS_PASSWORD");
+				if (SA.Common.Pattern.SA_Singleton<UM_GameServiceManager>.Instance.ConnectionSate == UM_ConnectionState.CONNECTED) {
+					SecurePlayerPrefs.SetString("safeDrifter", "1", "YOUR_PREFS_PASSWORD");
+				}
 			} else {
 				NoDamageScore = 0;
 				NoDamage.text = "0";

@@ -18,7 +18,8 @@ public abstract class GameTest
         PlayerPrefs.DeleteAll();
         Time.timeScale = 1;
         Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-        CanvasManager.CarIndex = CanvasManager.SceneIndex = CanvasManager.bannerId = 0;
+        CanvasManager.SceneIndex = CanvasManager.bannerId = 0;
+        CanvasManager.CarIndex = -1;
         foreach (Type service in new[] { typeof(UM_GameServiceManager), typeof(UM_InAppPurchaseManager) })
         {
             typeof(SA.Common.Pattern.SA_Singleton<>).MakeGenericType(service).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);

@@ -67,7 +67,7 @@ public class MapTests : GameTest
         Assert.Equal("Get +1000 Coins", TextOf("btnTxtAd2"));
         Assert.Equal(3750, Coins);
         Assert.Contains("Score 2500 submitted to LEADERBOARD_ID_1", printed);
-        foreach (string achievement in new[] { "SAFE_DRIFTER at 100", "WELCOME_TO_DRIFT_MASTER at 100", "DRIFT_PROFESSIONAL at 100", "START_YOUR_ENGINE at 0.1", "100_AND_COUNTING at 0.1", "ADDICT at 0.1" })
+        foreach (string achievement in new[] { "SAFE_DRIFTER at 100", "WELCOME_TO_DRIFT_MASTER at 100", "DRIFT_PROFESSIONAL at 100", "START_YOUR_ENGINE at 10%", "100_AND_COUNTING at 1%", "ADDICT at 0.1%" })
         {
             Assert.Contains("YOUR_ACHIEVEMENT_ID_" + achievement, printed);
         }
@@ -100,7 +100,7 @@ public class MapTests : GameTest
         Assert.Contains("DRIFT_MASTER at 100", printed);
         Assert.DoesNotContain("DRIFT_PROFESSIONAL", printed);
         Assert.DoesNotContain("START_YOUR_ENGINE", printed);
-        Assert.Contains("100_AND_COUNTING at 0.2", printed);
+        Assert.Contains("100_AND_COUNTING at 2%", printed);
     }
 
     [Fact]
@@ -144,6 +144,9 @@ public class MapTests : GameTest
         Assert.Equal(0, Time.timeScale);
         Run("click MessageQuitConfirmCloseClicked");
         Assert.Equal(1, Time.timeScale);
+        Run("click PauseGameClicked", "key Escape", "click MessageQuitConfirmCloseClicked");
+        Assert.True(Shown("GamePause") && Time.timeScale == 0);
+        Run("click ResumeGameClicked");
         Assert.Contains("Interstitial ad played", Run("click TimeCounter.StartTheInterstitialAd"));
         Assert.Contains("Interstitial ad played", Run("click ResultCanvasManager.StartTheInterstitialAd"));
         Application.internetReachability = NetworkReachability.NotReachable;

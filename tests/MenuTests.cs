@@ -1,4 +1,5 @@
 using System;
+using System.Reflection;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -237,6 +238,13 @@ public class MenuTests : GameTest
         string printed = Run("click ConncetButtonPress");
         Assert.True(printed.IndexOf("Signed out") < printed.IndexOf("Signed in as"));
         Assert.Contains("playerLabel:  Sign In", Run("click DisconncetButtonPress"));
+        Run("click ConncetButtonPress");
+        Game.Start();
+        Run("click ConncetButtonPress", "click ConncetButtonPress");
+        foreach (string handlers in new[] { "OnPlayerConnected", "OnPlayerDisconnected" })
+        {
+            Assert.Single(((Delegate)typeof(UM_GameServiceManager).GetField(handlers, BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).GetInvocationList());
+        }
     }
 
     [Fact]

@@ -22,6 +22,10 @@ namespace UnityEngine
                 GameObject.all.Remove(gameObject);
                 foreach (Component component in gameObject.components)
                 {
+                    if (component is MonoBehaviour { awoken: true } behaviour)
+                    {
+                        PlayerLoop.Send(behaviour, "OnDestroy");
+                    }
                     component.destroyed = true;
                 }
                 foreach (Transform child in gameObject.transform.children.ToArray())
@@ -149,6 +153,7 @@ namespace UnityEngine
     /// Host-facing: Unity's player runs its frames itself; here the host calls Run for each frame.
     /// Awake for each component of an active object, all before any Start; Start before the first
     /// Update; Update; then the coroutines, and last those waiting for the end of the frame.
+    /// OnDestroy when an awoken component's object is destroyed.
     /// </summary>
     public static class PlayerLoop
     {
@@ -220,13 +225,18 @@ namespace UnityEngine
                     continue;
                 }
                 mark(behaviour);
-                Type type = behaviour.GetType();
-                if (!messages.TryGetValue((type, message), out MethodInfo method))
-                {
-                    messages[(type, message)] = method = type.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes);
-                }
-                method?.Invoke(behaviour, null);
+                Send(behaviour, message);
             }
+        }
+
+        internal static void Send(MonoBehaviour behaviour, string message)
+        {
+            Type type = behaviour.GetType();
+            if (!messages.TryGetValue((type, message), out MethodInfo method))
+            {
+                messages[(type, message)] = method = type.GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, Type.EmptyTypes);
+            }
+            method?.Invoke(behaviour, null);
         }
     }
 
