@@ -1,10 +1,7 @@
 using UnityEngine;
 using UnityEngine.UI;
 using System.Collections;
-using UnityEngine.SocialPlatforms;
 using UnityEngine.Advertisements;
-
-using SA.Common.Util;
 
 public class TimeCounter : MonoBehaviour {
 

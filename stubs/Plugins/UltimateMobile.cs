@@ -20,14 +20,6 @@ namespace SA.Common.Pattern
     }
 }
 
-namespace SA.Common.Util
-{
-    // The scripts name this namespace and use nothing in it; a namespace needs a type to be seen.
-    internal static class Placeholder
-    {
-    }
-}
-
 public enum UM_ConnectionState
 {
     UNDEFINED,

@@ -152,11 +152,3 @@ namespace UnityEngine.SceneManagement
         }
     }
 }
-
-namespace UnityEngine.SocialPlatforms
-{
-    // The scripts name this namespace and use nothing in it; a namespace needs a type to be seen.
-    internal static class Placeholder
-    {
-    }
-}
