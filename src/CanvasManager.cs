@@ -87,7 +87,7 @@ public class CanvasManager : MonoBehaviour
                                          {0.95f , 0.95f, 0.95f, 0.95f    } //Lambo
                                        };
 
-    int[] CarPrices = { 00,00,00, 30000, 70000, 110000, 150000, 220000, 5 };
+    int[] CarPrices = { 0, 0, 0, 30000, 70000, 110000, 150000, 220000, 5 };
     int[] CarAdsPrices = {0,0,0,0,0,0,0,0,0};
 
     void Awake()
@@ -379,7 +379,7 @@ public class CanvasManager : MonoBehaviour
             }
             else
             {
-                txtMessage.text = (TotalAds.staticInstance.getAdsCount()).ToString() + " ads remaining to unlock this car";
+                txtMessage.text = TotalAds.staticInstance.getAdsCount().ToString() + " ads remaining to unlock this car";
                 MessageMenu.SetActive(true);
             }
         }
@@ -449,7 +449,7 @@ public class CanvasManager : MonoBehaviour
                 }
                 else
                 {
-                    txtMessage.text = (TotalAds.staticInstance.getAdsCount()).ToString() + " ads remaining to unlock this car";
+                    txtMessage.text = TotalAds.staticInstance.getAdsCount().ToString() + " ads remaining to unlock this car";
                     MessageMenu.SetActive(true);
                 }
                 break;
@@ -722,12 +722,12 @@ public class CanvasManager : MonoBehaviour
     public static Color GetColorFromString(string colorString)
     {
         // RGBA (1.0, 1.0, 0.0, 0.0) and this would give you "1.0, 1.0, 0.0, 0.0"
-        int inParenthesis = colorString.IndexOf("(");
-        int removeLengthNow = colorString.IndexOf(")") - inParenthesis - 1;
-        string testStr = colorString.Substring(inParenthesis + 1, removeLengthNow);
+        int openParenthesis = colorString.IndexOf("(");
+        int numbersLength = colorString.IndexOf(")") - openParenthesis - 1;
+        string numbersText = colorString.Substring(openParenthesis + 1, numbersLength);
 
         // Get your numbers into an array of strings
-        string[] numberStrings = testStr.Split("," [0]);
+        string[] numberStrings = numbersText.Split(',');
 
         float r;
         float g;
@@ -739,8 +739,7 @@ public class CanvasManager : MonoBehaviour
         g = float.Parse(numberStrings[1]);
         b = float.Parse(numberStrings[2]);
         a = float.Parse(numberStrings[3]);
-        Color color = new Color(r, g, b, a);
-        return color;
+        return new Color(r, g, b, a);
     }
     //Button Events
 
@@ -1052,8 +1051,6 @@ public class CanvasManager : MonoBehaviour
 
     public void SceneRaceDrive()//it was changed to village drive
     {
-        int raceCost = 15000;
-
         if (CheckInternetConnectivity.CheckForInternetConnection())
         {
             SceneIndex = 3;
