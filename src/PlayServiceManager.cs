@@ -47,11 +47,11 @@ public class PlayServiceManager : MonoBehaviour {
 
 		// Without a photo, the image keeps whatever sprite it already has.
 		if(SA_Singleton<UM_GameServiceManager>.Instance.Player.SmallPhoto != null) {
-			Texture2D t = SA_Singleton<UM_GameServiceManager>.Instance.Player.SmallPhoto;
+			Texture2D photo = SA_Singleton<UM_GameServiceManager>.Instance.Player.SmallPhoto;
 			// The rect spans the whole texture and the pivot sits at its centre. A 96x96 photo
 			// gives Rect(0, 0, 96, 96).
-			PlayerImage.GetComponent<Image> ().sprite = Sprite.Create (t, 
-				new Rect (0.0f, 0.0f, t.width, t.height), 
+			PlayerImage.GetComponent<Image> ().sprite = Sprite.Create (photo, 
+				new Rect (0.0f, 0.0f, photo.width, photo.height), 
 				new Vector2 (0.5f, 0.5f));
 		}
 	}

@@ -27,16 +27,16 @@ class QualityManager : MonoBehaviour
     {
         // Changing the level applies that level's own shadow distance, so the current one is
         // restored and the shadow toggle survives.
-        float f = QualitySettings.shadowDistance;
+        float shadowDistance = QualitySettings.shadowDistance;
         QualitySettings.IncreaseLevel(true);
-        QualitySettings.shadowDistance = f;
+        QualitySettings.shadowDistance = shadowDistance;
     }
 
     public void DecreaseQualityLevel()
     {
-        float f = QualitySettings.shadowDistance;
+        float shadowDistance = QualitySettings.shadowDistance;
         QualitySettings.DecreaseLevel(true);
-        QualitySettings.shadowDistance = f;
+        QualitySettings.shadowDistance = shadowDistance;
     }
 
     public void ToggleShadows()

@@ -288,7 +288,7 @@ public class ResultCanvasManager : MonoBehaviour
         else
         {
             //Get All the audio sources in the scene
-            AudioSource[] AS = (AudioSource[])FindObjectsOfType(typeof(AudioSource));
+            AudioSource[] audioSources = (AudioSource[])FindObjectsOfType(typeof(AudioSource));
             // The stored pref, not the Toggle state, decides the direction, so each call flips it.
             // Only AudioSources on active objects that exist now are changed; ones created later
             // keep their own mute.
@@ -297,7 +297,7 @@ public class ResultCanvasManager : MonoBehaviour
                 PlayerPrefs.SetInt("sfxVol", 1);
                 ToggleSfx.GetComponent<Image>().sprite = imgSfxOn;
                 //unmute all audio sources
-                foreach (AudioSource anAudioSource in AS)
+                foreach (AudioSource anAudioSource in audioSources)
                 {
                     anAudioSource.mute = false;
                 }
@@ -307,7 +307,7 @@ public class ResultCanvasManager : MonoBehaviour
                 PlayerPrefs.SetInt("sfxVol", 0);
                 ToggleSfx.GetComponent<Image>().sprite = imgSfxOff;
                 //mute all audio sources
-                foreach (AudioSource anAudioSource in AS)
+                foreach (AudioSource anAudioSource in audioSources)
                 {
                     anAudioSource.mute = true;
                 }
